@@ -1,0 +1,6 @@
+/// <summary>
+/// Base type for all events sent through EventManager by type.
+/// </summary>
+public class GameEvent {
+    public GameEvent() { }
+}
