@@ -513,6 +513,7 @@ public class GameController : MonoBehaviour
 		{
 			_PressedLoadingPortal = true;
 			GameObject room = InstantiatedRooms[CurrentPlayerPosition.X, CurrentPlayerPosition.Y];
+			_CurrentRoomController = room.GetComponent<BlinkingRoomController>();
 			StartCoroutine(IETransported(room.transform.position));
 		}
 	}
@@ -666,8 +667,7 @@ public class GameController : MonoBehaviour
     }
 
 	/// <summary>
-	/// Disabling the room's doors keeps the player from leaving mid-battle; this relies on a room
-	/// change having already set _CurrentRoomController.
+	/// Disabling the room's doors keeps the player from leaving mid-battle.
 	/// </summary>
 	private void OnStartEncounterEvent(StartEncounterEvent eve)
 	{

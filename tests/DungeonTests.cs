@@ -197,7 +197,7 @@ public class DungeonTests
     [Fact]
     public void Job18_WalkModeRoomsFollowTheMazeAndAxesWalk()
     {
-        Play.Start("WalkDungeonScene", 1);
+        Play.Start("WalkDungeonScene", 2);
         Play.Do("wait 8");
         MazeBlock[,] blocks = Play.Game.MazeGen.Blocks;
         var rooms = Engine.Objects.Where(o => o.name == "RoomBlock(Clone)").Select(o => o.GetComponent<RoomController>()).ToList();
@@ -218,6 +218,22 @@ public class DungeonTests
         Near(at + new Vector3(0, 0, 3), Character.position);
         Play.Do("axis Horizontal -1", "wait 1", "axis Horizontal 0");
         Near(at + new Vector3(-3, 0, 3), Character.position);
+
+        // On north into room (1, 1): its trigger starts a battle; winning ends it, and walking back in starts none.
+        GameObject trigger = Play.Game.TriggerItems.First(t => t.name.StartsWith("EncounterTrigger") && Vector3.Distance(t.transform.position, new Vector3(-10, 0, 10)) < 1);
+        Play.Do("axis Vertical 1", "wait 1.5", "axis Vertical 0", "wait 1");
+        Assert.True(Play.Game.IsEncountering);
+        Assert.False(trigger.activeSelf);
+        Assert.Contains("[speaker] battle plays in a loop", Play.Printed);
+        for (int i = 0; i < 30 && Play.Game.IsEncountering; i++)
+        {
+            GameObject monster = Engine.Objects.FirstOrDefault(o => o.GetComponent<MonsterController>() != null && o.activeInHierarchy);
+            Play.Do(monster != null ? "gaze " + monster.name : "wait 0.1", "press Fire1", "wait 0.1", "release Fire1", "wait 0.9");
+        }
+        Assert.False(Play.Game.IsEncountering);
+        Play.Do("axis Vertical -1", "wait 2", "axis Vertical 1", "wait 2", "axis Vertical 0", "wait 1");
+        Assert.False(Play.Game.IsEncountering);
+        Assert.DoesNotContain("Exception", Play.Printed);
     }
 
     [Fact]
