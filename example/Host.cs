@@ -90,7 +90,7 @@ public static class Host
     public static string Describe(GameObject go)
     {
         var sb = new StringBuilder();
-        sb.AppendLine(go.name + " (" + (go.activeInHierarchy ? "active" : "inactive") + ") at " + go.transform.position + " scale " + go.transform.localScale);
+        sb.AppendLine(go.name + " (" + (go.activeInHierarchy ? "active" : "inactive") + ") at " + go.transform.position + " rotation " + go.transform.rotation.eulerAngles + " scale " + go.transform.localScale);
         foreach (var c in go.GetComponents<Component>().Where(c => !(c is Transform)))
         {
             sb.AppendLine("  " + c.GetType().Name);
@@ -121,6 +121,7 @@ public static class Host
 
     public static string Format(object value)
     {
+        if (value is Material m) return m == null ? "null" : m.color.ToString();
         if (value is UnityEngine.Object o) return o == null ? "null" : o.name;
         if (value == null) return "null";
         if (value is string s) return "\"" + s + "\"";
