@@ -51,7 +51,7 @@ public static partial class Scenes
     static GameObject Trees(GameObject room)
     {
         GameObject trees = Obj("Trees", room);
-        Add<EntityRandomizer>(trees, "Percentage", 50f, "Positions",
+        Add<EntityRandomizer>(trees, "Prefab", Resources.Load("pohon") as GameObject, "Percentage", 50f, "Positions",
             new[] { new Vector3(3, 0, 3), new Vector3(-3, 0, 3), new Vector3(3, 0, -3), new Vector3(-3, 0, -3) }
                 .Select((p, i) => Obj("TreeSpot" + i, trees, p).transform).ToArray());
         return trees;

@@ -66,13 +66,13 @@ public class AttackMessageUI : MonoBehaviour
         // and PanelColor is fully transparent black.
         var data = _Data.Where(x => x.ID.Equals(id)).FirstOrDefault();
 
+        if (_CurrentImage != null)
+        {
+            _CurrentImage.enabled = false;
+        }
+
         if (data.IsUsingImage)
         {
-            if (_CurrentImage != null)
-            {
-                _CurrentImage.enabled = false;
-            }
-
             _CurrentImage = data.Image;
             _CurrentImage.enabled = true;
         }

@@ -10,8 +10,8 @@ public class EntityRandomizer : MonoBehaviour {
         // Each position rolls on its own. A spawn takes this object's rotation and becomes its
         // child.
         for(int i = 0; i < Positions.Length; i++) {
-            if(UnityEngine.Random.Range(0, 100) <= Percentage) {
-                GameObject go = Instantiate(Resources.Load("pohon") as GameObject);
+            if(UnityEngine.Random.Range(0, 100) < Percentage) {
+                GameObject go = Instantiate(Prefab);
                 go.transform.position = Positions[i].position;
                 go.transform.rotation = transform.rotation;
                 go.transform.parent = transform;

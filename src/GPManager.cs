@@ -41,12 +41,11 @@ public class GPManager : MonoBehaviour
     /// Unity Event Function
     private void Awake()
     {
-        // These checks create the events only when they are already non-null, so a null event
-        // stays null and the Invoke calls below would throw on it.
-        if (OnReportScoreStart != null)
+        // A missing event is created here, so the Invoke calls below always have one.
+        if (OnReportScoreStart == null)
             OnReportScoreStart = new UnityIntEvent();
 
-        if (OnReportScoreEnd != null)
+        if (OnReportScoreEnd == null)
             OnReportScoreEnd = new UnityBoolEvent();
     }
 

@@ -630,12 +630,13 @@ public class GameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only acts while the player stands in the portal cell. StartGame runs before the increment,
-	/// but its coroutine reads CurrentFloor only after the loading fade, so the new value is seen.
+	/// Only acts while the player stands in the portal cell and no floor is generating. StartGame runs
+	/// before the increment, but its coroutine reads CurrentFloor only after the loading fade, so the
+	/// new value is seen.
 	/// </summary>
 	private void OnChangeFloorEvent(ChangeFloorEvent eve)
 	{
-		if (CurrentPlayerPosition.X == PortalPosition.X && CurrentPlayerPosition.Y == PortalPosition.Y)
+		if (!_GameGenerating && CurrentPlayerPosition.X == PortalPosition.X && CurrentPlayerPosition.Y == PortalPosition.Y)
 		{
 			StartGame();
 			CurrentFloor++;

@@ -47,7 +47,7 @@ public class MonsterIndicator : MonoBehaviour
             yield return null;
             // Destroyed attackers compare equal to null in Unity. They are pruned here so the
             // blinking stops once they are gone.
-            for(int i = 0; i < AttackingMedusa.Count; ++i)
+            for(int i = AttackingMedusa.Count - 1; i >= 0; --i)
             {
                 if (AttackingMedusa[i] == null)
                     AttackingMedusa.RemoveAt(i);
@@ -68,7 +68,7 @@ public class MonsterIndicator : MonoBehaviour
                 yield return new WaitForSeconds(waitTime);
             }
             yield return null;
-            for (int i = 0; i < AttackingHit.Count; ++i)
+            for (int i = AttackingHit.Count - 1; i >= 0; --i)
             {
                 if (AttackingHit[i] == null)
                     AttackingHit.RemoveAt(i);

@@ -48,10 +48,10 @@ public class MotionMonsterAttackMedusa : Motion {
 		StartCoroutine(_TintRoutine);
 	}
 	protected IEnumerator TintRoutine (){
-		// Loops until ReceiveEvent stops it. One blue-and-back cycle takes twice _TintDuration, so
+		// Loops until ReceiveEvent stops it. One tint-and-back cycle takes twice _TintDuration, so
 		// 1 second at the 0.5 default.
 		while(true){
-			_TintTweener = _SpriteRenderer.DOColor(Color.blue, _TintDuration);
+			_TintTweener = _SpriteRenderer.DOColor(_TintColor, _TintDuration);
 			yield return new WaitForSeconds(_TintDuration);
 
 			_TintTweener = _SpriteRenderer.DOColor(Color.white, _TintDuration);

@@ -31,10 +31,11 @@ public class PerangkakScoreController : ScoreController
     }
 
     /// <summary>
-    /// Skips base.OnDestroy, so the score listeners added by the base Start are not removed here.
+    /// Removes the floor listener here and the score listeners in base.OnDestroy.
     /// </summary>
     protected override void OnDestroy()
     {
+        base.OnDestroy();
         if (EventManager.Instance != null)
         {
             EventManager.Instance.RemoveListener<ChangeFloorEvent>(OnChangeRoomEvent);
