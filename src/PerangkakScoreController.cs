@@ -27,7 +27,7 @@ public class PerangkakScoreController : ScoreController
         base.Start();
         // Floor goes up on every ChangeFloorEvent, whether or not the GameController accepted the
         // change.
-        EventManager.Instance.AddListener<ChangeFloorEvent>(OnChangeRoomEvent);
+        EventManager.Instance.AddListener<ChangeFloorEvent>(OnChangeFloorEvent);
     }
 
     /// <summary>
@@ -38,11 +38,11 @@ public class PerangkakScoreController : ScoreController
         base.OnDestroy();
         if (EventManager.Instance != null)
         {
-            EventManager.Instance.RemoveListener<ChangeFloorEvent>(OnChangeRoomEvent);
+            EventManager.Instance.RemoveListener<ChangeFloorEvent>(OnChangeFloorEvent);
         }
     }
 
-    private void OnChangeRoomEvent(ChangeFloorEvent e)
+    private void OnChangeFloorEvent(ChangeFloorEvent e)
     {
         _Floor.Value = _Floor.Value+1;
     }
