@@ -153,6 +153,6 @@ public class GPManager : MonoBehaviour
 		// Simulates network latency, then reports success or failure at random; Random.Range with
 		// ints excludes the upper bound, so 0 or 1.
 		yield return new WaitForSeconds(5.0f);
-		OnReportScoreEnd.Invoke((Random.Range(0, 2) == 0) ? true : false);
+		OnReportScoreEnd.Invoke(Random.Range(0, 2) == 0);
 	}
 }

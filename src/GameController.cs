@@ -328,7 +328,6 @@ public class GameController : MonoBehaviour
         }
 
         // Calculate portal placement
-        GameObject currentPlayerRoom = InstantiatedRooms[CurrentPlayerPosition.X, CurrentPlayerPosition.Y];
 		PortalPosition = new MazeCoord(UnityEngine.Random.Range(0, MazeGen.Width), UnityEngine.Random.Range(0, MazeGen.Height));
 		bool portalValid = false;
 		// Caps the search at 500 tries so a grid with no eligible cell cannot hang the loading

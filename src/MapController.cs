@@ -67,7 +67,7 @@ public class MapController : MonoBehaviour
         {
             for (int y = 0; y < height; y++)
             {
-                GameObject MapSegmentObject = Instantiate(Resources.Load("MapSegment") as GameObject) as GameObject;
+                GameObject MapSegmentObject = Instantiate(Resources.Load("MapSegment") as GameObject);
                 MapSegmentObject.SetActive(false);
                 MapSegmentObject.transform.SetParent(MapHolder.transform);
 

@@ -64,12 +64,8 @@ public class MazeGenerator : MonoBehaviour
             }
         }
 
-        Vector2 startBlockCoord = new Vector2(
-            Random.Range(0, Width),
-            Random.Range(0, Height));
-
         DFSCrawl(
-            this.Blocks[(int)startBlockCoord.x, (int)startBlockCoord.y]);
+            this.Blocks[Random.Range(0, Width), Random.Range(0, Height)]);
     }
     // ------------------------------------------------------------------------------------
     private void DFSCrawl(MazeBlock currentBlock)

@@ -126,7 +126,7 @@ public class PlayerController : MonoBehaviour {
             return false;
         }
         // Matches by name, so any object with the same name counts as targeted.
-        return _CameraChecker.ObjectTargeted.name.Equals(objectName) ? true : false;
+        return _CameraChecker.ObjectTargeted.name.Equals(objectName);
     }
 
     protected bool IsObjectSeen(string objectName) {
