@@ -21,8 +21,7 @@ public class DeadRoomController : MonoBehaviour
 
 	private void Start()
 	{
-		// GPManager's events must exist by this Start; GPManager's Awake never creates them, so a
-		// null event throws here.
+		// GPManager's Awake creates any missing event, so both exist by this Start.
 		if (this.GPManager != null)
 		{
 			GPManager.OnReportScoreStart.AddListener(OnGPReportScoreStart);
